@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public static class StaticVariables {
+    public static Sprite SpriteToLoad;
+}
