@@ -9,9 +9,10 @@ public class PictureGrayscale : MonoBehaviour {
         if (PictureContent != null) {
             for (int i = 0; i < PictureContent.childCount; i++) {
                 Image original = PictureContent.GetChild(i).GetChild(0).GetChild(0).GetComponent<Image>();
+                Sprite picture = original.sprite;
                 original.sprite = buildGrayscaleSprite(original.sprite);
                 PictureContent.GetChild(i).GetComponent<Button>().onClick.AddListener(() => {
-                    changeSpriteOfSelected(original.sprite);
+                    changeSpriteOfSelected(picture);
                 });
             }
         } else {
