@@ -56,7 +56,7 @@ public class Object {
         foreach (var c in original.components.Where(c => c is not Transform)) copy.Add(c.Copy());
         copy.transform.localPosition = original.transform.localPosition;
         copy.transform.SetParent(parent);
-        foreach (var child in original.transform.children) Instantiate(child.gameObject, copy.transform);
+        foreach (Transform child in original.transform) Instantiate(child.gameObject, copy.transform);
         return copy;
     }
 }
@@ -95,7 +95,7 @@ public class Component : Object {
 public class Transform : Component, IEnumerable {
     public Vector3 localPosition;
     Transform parent;
-    internal List<Transform> children = new();
+    List<Transform> children = new();
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
     public IEnumerator GetEnumerator() => children.GetEnumerator();

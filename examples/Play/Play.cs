@@ -10,6 +10,7 @@ public static class Play {
     public static SelectSprite select;
     public static Button play, back;
     public static LoadingPixels draw;
+    static Texture2D picture;
 
     public static void Main(string[] files) {
         Start(files.Select(file => {
@@ -58,7 +59,7 @@ public static class Play {
         };
 
         SceneManager.scenes["Draw"] = () => {
-            var picture = StaticVariables.SpriteToLoad?.texture ?? new(0, 0);
+            picture = StaticVariables.SpriteToLoad?.texture ?? new(0, 0);
             var coloring = New<Coloring>(null, typeof(Camera), typeof(CameraMovement));
             coloring.transform.position = new(picture.width / 2f, picture.height / 2f, -10);
             coloring.GetComponent<Camera>().orthographicSize = Math.Max(picture.width, picture.height);
@@ -108,7 +109,6 @@ public static class Play {
             var swatch = entry.GetChild(0);
             text += $"\n{swatch.GetChild(0).GetComponent<Image>().sprite.name}: {swatch.GetComponent<Image>().color} fill {swatch.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().fillAmount} {string.Join("", entry.GetComponent<Animator>().bools)}";
         }
-        var picture = StaticVariables.SpriteToLoad?.texture ?? new(0, 0);
         var cells = new string[picture.width, picture.height];
         foreach (Transform p in draw.pixelsTransform) cells[(int)p.localPosition.x, (int)p.localPosition.y] = p.childCount > 0 ? p.GetChild(0).GetComponent<SpriteRenderer>().sprite.name : "#";
         for (int y = picture.height; y-- > 0;) text += "\n" + string.Concat(Enumerable.Range(0, picture.width).Select(x => $"{cells[x, y],3}"));
