@@ -216,7 +216,8 @@ public static class PlayerLoop {
         (Input.buttons, Input.scrollWheel) = (new bool[3], 0); // the host's input lasts a frame
     }
 
-    public static void Run() { // until nothing waits
-        do Frame(); while (coroutines.Count > 0 || loading != null || Behaviours().Any(b => !b.started));
+    public static void Run() { // until nothing waits, or for ten seconds of play
+        int frames = 0;
+        do Frame(); while (++frames < 600 && (coroutines.Count > 0 || loading != null || Behaviours().Any(b => !b.started)));
     }
 }
