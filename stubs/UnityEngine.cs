@@ -207,8 +207,9 @@ public static class PlayerLoop {
             foreach (var b in Behaviours()) Send(b, "Awake");
             (loading.isDone, loading) = (true, null);
         }
-        foreach (var b in Behaviours().Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
-        foreach (var b in Behaviours()) Send(b, "Update");
+        var behaviours = Behaviours();
+        foreach (var b in behaviours.Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
+        foreach (var b in behaviours) Send(b, "Update");
         foreach (var c in due) {
             if (!objects.Contains(c.owner)) coroutines.Remove(c);
             else if (--c.wait < .5f) { coroutines.Remove(c); Step(c); }
