@@ -45,7 +45,7 @@ public class Coloring : MonoBehaviour {
             }
         }
 
-        if (completeCount == completeNext && !Completed) {
+        if (colored != null && completeCount == completeNext && !Completed) {
             //Complete Animation
             loadingPixels.CompletedColoring();
             Completed = true;
