@@ -35,17 +35,17 @@ public class Coloring : MonoBehaviour {
             }
         }
         int completeCount = 0;
-        int completeNext = 0;
+        int colorCount = 0;
         for (int i = 0; i < colorsTransform.childCount; i++) {
             colorsTransform.GetChild(i).GetChild(0).GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = 1f - Mathf.Clamp01((float)colored[i] / left[i]);
             colorsTransform.GetChild(i).GetComponent<Animator>().SetBool("IsSelected", i == selected);
-            completeNext++;
+            colorCount++;
             if (colored[i] == left[i]) {
                 completeCount++;
             }
         }
 
-        if (colored != null && completeCount == completeNext && !Completed) {
+        if (colored != null && completeCount == colorCount && !Completed) {
             //Complete Animation
             loadingPixels.CompletedColoring();
             Completed = true;

@@ -46,9 +46,9 @@ public class LoadingPixels : MonoBehaviour {
                             newColor.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = numbers[pixelColors.Count - 1];
                             newColor.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>().color = pixelColor;
                             //Make Color do the stuff
-                            int colorCount = pixelColors.Count - 1;
+                            int colorIndex = pixelColors.Count - 1;
                             newColor.GetComponent<Button>().onClick.AddListener(() => {
-                                coloring.SetSelected(colorCount);
+                                coloring.SetSelected(colorIndex);
                             });
                         }
                         currPixel.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = numbers[pixelColors.IndexOf(pixelColor)];
