@@ -22,8 +22,7 @@ public class Coloring : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         if (Input.GetMouseButton(0)) {
-            Vector2 pos = Input.mousePosition;
-            Ray ray = cam.ScreenPointToRay(new Vector3(pos.x, pos.y, 0));
+            Ray ray = cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit rayHit;
             if (Physics.Raycast(ray, out rayHit, Mathf.Infinity)) {
                 if (int.Parse(rayHit.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name) == selected + 1) {
